@@ -1,0 +1,31 @@
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+using QuateTec;
+using Xunit;
+
+public class PointPropertiesTests
+{
+    [Fact]
+    public void ReturnsTheBodyOrEmptyWhenNoMrtFileIsFound()
+    {
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:8731/");
+        listener.Start();
+        var bodies = new[] { "[{\"name\":\"Present Value\"}]", "No mrt file found" };
+        Task.Run(() =>
+        {
+            foreach (var body in bodies)
+            {
+                var context = listener.GetContext();
+                var bytes = Encoding.UTF8.GetBytes(body);
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+        });
+
+        Assert.Equal(bodies[0], _default.PointProperties("http://127.0.0.1:8731/points"));
+        Assert.Equal("", _default.PointProperties("http://127.0.0.1:8731/points"));
+        listener.Stop();
+    }
+}

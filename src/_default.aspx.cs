@@ -90,12 +90,12 @@ namespace QuateTec
         }
 
         /// <summary>
-        /// Writes the shared static request field, so concurrent calls overwrite each other's
-        /// reference. Returns "" when the body contains "No mrt file found", else the raw body.
+        /// Each call uses its own request. Returns "" when the body contains "No mrt file found",
+        /// else the raw body.
         /// </summary>
         public static string PointProperties(string url)
         {
-            httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+            var httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
             httpWebRequest.ContentType = "application/json";
             httpWebRequest.Method = "GET";
 

@@ -28,4 +28,25 @@ public class PointPropertiesTests
         Assert.Equal("", _default.PointProperties("http://127.0.0.1:8731/points"));
         listener.Stop();
     }
+
+    [Fact]
+    public void ACallThatFindsNoMrtFileLeavesAnotherCallsRequestAlone()
+    {
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:8732/");
+        listener.Start();
+        var first = Task.Run(() => _default.PointProperties("http://127.0.0.1:8732/a"));
+        var firstContext = listener.GetContext();
+        var second = Task.Run(() => _default.PointProperties("http://127.0.0.1:8732/b"));
+        var secondContext = listener.GetContext();
+        var noMrt = Encoding.UTF8.GetBytes("No mrt file found");
+        firstContext.Response.OutputStream.Write(noMrt, 0, noMrt.Length);
+        firstContext.Response.Close();
+        Assert.Equal("", first.Result);
+        var body = Encoding.UTF8.GetBytes("[]");
+        secondContext.Response.OutputStream.Write(body, 0, body.Length);
+        secondContext.Response.Close();
+        Assert.Equal("[]", second.Result);
+        listener.Stop();
+    }
 }

@@ -15,13 +15,7 @@ public class PointPropertiesTests
         var bodies = new[] { "[{\"name\":\"Present Value\"}]", "No mrt file found" };
         Task.Run(() =>
         {
-            foreach (var body in bodies)
-            {
-                var context = listener.GetContext();
-                var bytes = Encoding.UTF8.GetBytes(body);
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
-            }
+            foreach (var body in bodies) Reply(listener.GetContext(), body);
         });
 
         Assert.Equal(bodies[0], _default.PointProperties("http://127.0.0.1:8731/points"));
@@ -39,14 +33,17 @@ public class PointPropertiesTests
         var firstContext = listener.GetContext();
         var second = Task.Run(() => _default.PointProperties("http://127.0.0.1:8732/b"));
         var secondContext = listener.GetContext();
-        var noMrt = Encoding.UTF8.GetBytes("No mrt file found");
-        firstContext.Response.OutputStream.Write(noMrt, 0, noMrt.Length);
-        firstContext.Response.Close();
+        Reply(firstContext, "No mrt file found");
         Assert.Equal("", first.Result);
-        var body = Encoding.UTF8.GetBytes("[]");
-        secondContext.Response.OutputStream.Write(body, 0, body.Length);
-        secondContext.Response.Close();
+        Reply(secondContext, "[]");
         Assert.Equal("[]", second.Result);
         listener.Stop();
+    }
+
+    private static void Reply(HttpListenerContext context, string body)
+    {
+        var bytes = Encoding.UTF8.GetBytes(body);
+        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        context.Response.Close();
     }
 }

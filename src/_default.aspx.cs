@@ -15,8 +15,6 @@ namespace QuateTec
 {
     public class _default : System.Web.UI.Page
     {
-        static string url;
-        static HttpWebRequest httpWebRequest;
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected StiMobileDesigner StiMobileDesigner1;
 

@@ -34,15 +34,15 @@ namespace QuateTec
 
             try
             {
-                var d = JArray.Parse(fileContent);
-                foreach (var JT in d)
+                var properties = JArray.Parse(fileContent);
+                foreach (var property in properties)
                 {
-                    string name = (string)JT["name"];
+                    string name = (string)property["name"];
                     // Spaces become underscores so each property name works as a column name in
                     // report expressions. Two names differing only by space versus underscore
                     // collide, and Columns.Add throws on the duplicate.
                     name = name.Replace(" ", "_");
-                    string valueType = (string)JT["valueType"];
+                    string valueType = (string)property["valueType"];
                     switch (valueType)
                     {
                         case "Float":
